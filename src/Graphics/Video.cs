@@ -105,11 +105,11 @@ namespace ArcEngine.Graphics
             DepthTest     = false;
             Gl.glBlendFunc( Gl.GL_SRC_ALPHA, Gl.GL_ONE_MINUS_SRC_ALPHA );
 
-            Terminal.Log( new LogEventArgs( LogLevel.Info, "GL_VENDOR :" + VideoVendor, null ) );
-		    Terminal.Log( new LogEventArgs( LogLevel.Info, "GL_RENDERER :" + VideoRenderer, null ) );
-		    Terminal.Log( new LogEventArgs( LogLevel.Info, "GL_VERSION :" + VideoVersion, null ) );
-		    Terminal.Log( new LogEventArgs( LogLevel.Info, "GL_SHADING_LANGUAGE_VERSION :" + ShadingLangageVersion, null ) );
-		    Terminal.Log( new LogEventArgs( LogLevel.Info, "GL_EXTENSIONS :" + VideoExtensions, null ) );
+            Log.Send( new LogEventArgs( LogLevel.Info, "GL_VENDOR :" + VideoVendor, null ) );
+		    Log.Send( new LogEventArgs( LogLevel.Info, "GL_RENDERER :" + VideoRenderer, null ) );
+		    Log.Send( new LogEventArgs( LogLevel.Info, "GL_VERSION :" + VideoVersion, null ) );
+		    Log.Send( new LogEventArgs( LogLevel.Info, "GL_SHADING_LANGUAGE_VERSION :" + ShadingLangageVersion, null ) );
+		    Log.Send( new LogEventArgs( LogLevel.Info, "GL_EXTENSIONS :" + VideoExtensions, null ) );
 
             // Captured after the form is shown so a current GL context exists; it is null when no
             // context is current.
@@ -368,9 +368,7 @@ namespace ArcEngine.Graphics
                     // e.g. rect 200x100 with texture 64x32 gives delta 68 and a 132x100 quad.
                     int delta = Math.Min( rect.Width - Texture.Width, rect.Height - Texture.Height );
                     Rectangle r = new Rectangle( 0, 0, Texture.Width + delta, Texture.Height + delta );
-                    // The centered location is relative to the origin; rect.Location is not added
-                    // here.
-                    r.Location = new Point( ( rect.Width - r.Width ) / 2, ( rect.Height - r.Height ) / 2 );
+                    r.Location = new Point( rect.X + ( rect.Width - r.Width ) / 2, rect.Y + ( rect.Height - r.Height ) / 2 );
                     Blit( r, Texture.Rectangle );
                     } break;
             }
@@ -542,7 +540,7 @@ namespace ArcEngine.Graphics
 		/// </summary>
         public static bool Culling
         {
-            get { return Gl.glIsEnabled( Gl.GL_CULL_FACE ) == Gl.GL_TRUE; }
+            get { return Gl.glIsEnabled( Gl.GL_CULL_FACE ); }
             set
             {
                 if( value == true )
@@ -558,7 +556,7 @@ namespace ArcEngine.Graphics
 		/// </summary>
         public static bool DepthTest
         {
-            get { return Gl.glIsEnabled( Gl.GL_DEPTH_TEST ) == Gl.GL_TRUE; }
+            get { return Gl.glIsEnabled( Gl.GL_DEPTH_TEST ); }
             set
             {
                 if( value == true )
@@ -636,7 +634,7 @@ namespace ArcEngine.Graphics
 		/// </summary>
         public static bool Texturing
         {
-            get { return Gl.glIsEnabled( Gl.GL_TEXTURE_2D ) == Gl.GL_TRUE; }
+            get { return Gl.glIsEnabled( Gl.GL_TEXTURE_2D ); }
             set
             {
                 if( value == true )
