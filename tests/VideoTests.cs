@@ -3,10 +3,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ArcEngine.Forms;
 using ArcEngine.Graphics;
-using ArcEngine.Time;
+using ArcEngine.Input;
 using Tao.OpenGl;
 using Xunit;
 
@@ -42,6 +43,21 @@ namespace Engine.Tests
 
             Video.CloseRender();
             Assert.False( form.Visible );
+        }
+
+        [Fact]
+        public void KeyboardKeepsWhichKeysAreDownInTheWindow()
+        {
+            Screen.Open();
+            RenderForm form = Application.OpenForms.OfType<RenderForm>().Single();
+            Action<string> raise = name => typeof( Control ).GetMethod( name, BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( form, new object[] { new KeyEventArgs( Keys.Escape ) } );
+
+            Assert.True( form.KeyPreview );
+            raise( "OnKeyDown" );
+            Assert.True( Keyboard.IsKeyPress( Keys.Escape ) );
+            Assert.False( Keyboard.IsKeyPress( Keys.Space ) );
+            raise( "OnKeyUp" );
+            Assert.False( Keyboard.IsKeyPress( Keys.Escape ) );
         }
 
         [Fact]
