@@ -21,7 +21,7 @@ namespace ArcEngine.Graphics
         /// <param name="fileName">TTF file</param>
         /// <param name="size">Height of the font in pixels</param>
         /// <param name="style">Style</param>
-        public bool Generate( string fileName, int size, FontStyle style )
+        public void Generate( string fileName, int size, FontStyle style )
         {
             this.fileName = fileName;
             this.size     = size;
@@ -62,7 +62,6 @@ namespace ArcEngine.Graphics
             }
 
             tileSet = set;
-            return true;
         }
 
         /// <summary>

@@ -29,18 +29,18 @@ namespace ArcEngine.Graphics
         /// <summary>
         /// Loads an image file into the texture.
         /// </summary>
-        public bool LoadImage( string fileName )
+        public void LoadImage( string fileName )
         {
             this.fileName = fileName;
 
             using( Bitmap bitmap = new Bitmap( fileName ) )
-                return LoadImage( bitmap );
+                LoadImage( bitmap );
         }
 
         /// <summary>
         /// Loads a bitmap into the texture, its top row first.
         /// </summary>
-        public bool LoadImage( Bitmap bitmap )
+        public void LoadImage( Bitmap bitmap )
         {
             if( glId == -1 )
                 Gl.glGenTextures( 1, out glId );
@@ -59,8 +59,6 @@ namespace ArcEngine.Graphics
             // Rebinds the current texture, so that Video.Texture stays true.
             if( Video.Texture != null )
                 Gl.glBindTexture( Gl.GL_TEXTURE_2D, Video.Texture.GlId );
-
-            return true;
         }
 
         /// <summary>

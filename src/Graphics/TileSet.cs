@@ -14,13 +14,11 @@ namespace ArcEngine.Graphics
         /// <summary>
         /// Adds or replaces the tile of that id
         /// </summary>
-        public Tile AddTile( int id, Rectangle rectangle )
+        public void AddTile( int id, Rectangle rectangle )
         {
             Tile tile = new Tile();
             tile.Rectangle = rectangle;
             tiles[ id ] = tile;
-
-            return tile;
         }
 
         /// <summary>
