@@ -157,6 +157,11 @@ namespace Engine.Tests
             Video.Blit( new Rectangle( 40, 40, 20, 20 ), new Rectangle( 8, 0, 8, 8 ) );
             Assert.Equal( new[] { Blue, Blue, Black }, new[] { 40, 59, 60 }.Select( x => Screen.Pixel( x, 59 ) ) );
 
+            // A layout with no rule of its own draws the source into rect.
+            Video.ClearBuffers();
+            Video.Blit( rect, new Rectangle( 8, 0, 8, 8 ), TextureLayout.None );
+            Assert.Equal( new[] { Black, Blue, Blue, Black }, new[] { 99, 100, 139, 140 }.Select( x => Screen.Pixel( x, 99 ) ) );
+
             Video.ClearBuffers();
             Video.Blit( rect, Rectangle.Empty, TextureLayout.Stretch );
             Assert.Equal( new[] { Black, Red, Red, Blue, Blue, Black }, new[] { 99, 100, 119, 120, 139, 140 }.Select( x => Screen.Pixel( x, 99 ) ) );

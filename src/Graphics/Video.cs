@@ -330,11 +330,11 @@ namespace ArcEngine.Graphics
             switch( mode )
             {
                 default:
-                    Blit( tex, tex );
+                    Blit( rect, tex );
                     break;
 
                 case TextureLayout.Stretch:
-                    // Stretch and the other layouts ignore the tex argument and draw the whole
+                    // Stretch, Center, Tile and Zoom ignore the tex argument and draw the whole
                     // currently bound Texture.
                     Blit( rect, Texture.Rectangle );
                     break;
