@@ -137,7 +137,7 @@ namespace ArcEngine.Graphics
         {
             GameTime.Update();
             // Blocks until the form closes; frames are driven through Update from the form's loop.
-            Application.Run( (Form)formHandle );
+            Application.Run( formHandle );
         }
 
 
@@ -455,7 +455,7 @@ namespace ArcEngine.Graphics
             {
                 // Each char code is treated as a tile id; a char with no tile draws nothing and
                 // does not advance the pen.
-                set.Draw( (int)c, pos );
+                set.Draw( c, pos );
 
                 Tile t = set.GetTile( c );
                 if( t != null )
@@ -526,7 +526,7 @@ namespace ArcEngine.Graphics
                 clearColor = value;
                 // OpenGL expects components in 0..1, so each byte is divided by 255; 128 becomes
                 // about 0.502.
-                Gl.glClearColor( (float)clearColor.R / 255.0f, (float)clearColor.G / 255.0f, (float)clearColor.B / 255.0f, (float)clearColor.A / 255.0f );
+                Gl.glClearColor( clearColor.R / 255.0f, clearColor.G / 255.0f, clearColor.B / 255.0f, clearColor.A / 255.0f );
             }
             get
             {
@@ -729,7 +729,7 @@ namespace ArcEngine.Graphics
 
                 Gl.glLoadIdentity();
                 // Replaces the whole modelview matrix, so offsets do not accumulate.
-                Gl.glTranslatef( (float)offset.X, (float)offset.Y, 0f );
+                Gl.glTranslatef( offset.X, offset.Y, 0f );
             }
             get
             {
