@@ -161,8 +161,7 @@ namespace ArcEngine.Graphics
             // sends notification at first.
             if( OnClosing != null )
             {
-                QuitEventArgs args = new QuitEventArgs();
-                OnClosing( null, args );
+                OnClosing( null, new QuitEventArgs() );
             }
 
             // Closing handlers run before Exit, so they can still use the window and GL state.

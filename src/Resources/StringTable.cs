@@ -39,7 +39,7 @@ namespace ArcEngine.Resources
             {
                 xml.WriteStartElement("string");
 
-                xml.WriteAttributeString( "name", pair.Key.ToString() );
+                xml.WriteAttributeString( "name", pair.Key );
                 xml.WriteString( pair.Value );
 
                 xml.WriteEndElement();
@@ -55,9 +55,7 @@ namespace ArcEngine.Resources
         /// </summary>
         public override bool Load(XmlNode xml)
         {
-            XmlNodeList list = xml.ChildNodes;
-
-            foreach (XmlNode node in list)
+            foreach (XmlNode node in xml.ChildNodes)
             {
                 if (node.NodeType == XmlNodeType.Comment)
                     continue;
